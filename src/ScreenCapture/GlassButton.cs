@@ -16,6 +16,9 @@ namespace ScreenCapture {
         private Image fHotImage;
         private Image fPressedImage;
         private Image fHotPressedImage;
+        private bool fBox = false;
+        private Color fCheckedColor = Color.Yellow;
+        private Color fCheckedBorderColor = Color.Red;
 
         private bool fHasMouse;
         private bool fChecked;
@@ -72,11 +75,27 @@ namespace ScreenCapture {
         private void CreateImages() {
             fNormalImage = GetButtonImage(this, false, false, false, Color.Blue, Color.Red);
             fHotImage = GetButtonImage(this, false, false, true, Color.Blue, Color.Red);
-            fPressedImage = GetButtonImage(this, false, true, false, Color.Yellow, Color.Red);
-            fHotPressedImage = GetButtonImage(this, false, true, true, Color.Yellow, Color.Red);
+            CreatePressedImages();
         }
 
+        /// <summary>
+        /// Built from the colours of the last AdjustButton, so a resize keeps the checked look.
+        /// </summary>
+        private void CreatePressedImages() {
+            fPressedImage = GetButtonImage(this, fBox, true, false, fCheckedColor, fCheckedBorderColor);
+            fHotPressedImage = GetButtonImage(this, fBox, true, true, fCheckedColor, fCheckedBorderColor);
+        }
+
+        /// <summary>
+        /// Gives the button its checked look in these colours. The normal and hot images stay, so
+        /// the button looks as before once it is unchecked.
+        /// </summary>
         public static void AdjustButton(GlassButton button, bool box, Color color, Color borderColor) {
+            button.fBox = box;
+            button.fCheckedColor = color;
+            button.fCheckedBorderColor = borderColor;
+            button.CreatePressedImages();
+            button.Invalidate();
         }
 
         /// <summary>
