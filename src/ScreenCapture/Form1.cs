@@ -76,7 +76,6 @@ namespace ScreenCapture {
             this.MaximizeBox = false;
             this.Name = "Form1";
             this.Text = "ScreenCapture";
-            this.TopMost = true;
             this.FormClosed += new System.Windows.Forms.FormClosedEventHandler(this.Form1_FormClosed);
             this.ResumeLayout(false);
 

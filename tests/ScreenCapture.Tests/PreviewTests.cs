@@ -14,6 +14,12 @@ namespace ScreenCapture.Tests {
 
                 // A triangle from (100,100) right to (200,100), down-left to (100,200) and back.
                 Ui.Drag(preview, new Point(100, 100), new Point(200, 100), new Point(100, 200), new Point(100, 100));
+                using (Bitmap live = new Bitmap(1, 1)) {
+                    using (Graphics g = Graphics.FromImage(live)) {
+                        g.CopyFromScreen(preview.PointToScreen(new Point(150, 100)), Point.Empty, live.Size);
+                    }
+                    Assert.Equal(Color.DarkBlue.ToArgb(), live.GetPixel(0, 0).ToArgb());
+                }
                 Ui.DoEventsUntil(() => preview.DialogResult == DialogResult.OK);
 
                 Assert.Equal(DialogResult.OK, preview.DialogResult);
