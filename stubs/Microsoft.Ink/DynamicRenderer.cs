@@ -44,12 +44,8 @@ namespace Microsoft.StylusInput
 
 		void Add(RealTimeStylus sender, StylusDataBase data)
 		{
-			Guid[] description = sender.GetDesiredPacketDescription();
-			int x = Array.IndexOf(description, PacketProperty.X);
-			int y = Array.IndexOf(description, PacketProperty.Y);
 			int first = Math.Max(0, fPoints.Count - 1);
-			for (int i = 0; i + data.PacketPropertyCount <= data.GetData().Length; i += data.PacketPropertyCount)
-				fPoints.Add(new Point(data[i + x], data[i + y]));
+			fPoints.AddRange(sender.GetTabletPropertyDescriptionCollection(data.Stylus.TabletContextId).Points(data.GetData()));
 			Draw(first);
 		}
 

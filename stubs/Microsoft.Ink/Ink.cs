@@ -34,6 +34,19 @@ namespace Microsoft.Ink
 	{
 		public TabletPropertyDescriptionCollection(IEnumerable<Guid> properties) : base(properties)
 		{ }
+
+		/// <summary>
+		/// The X and Y of each packet.
+		/// </summary>
+		internal List<Point> Points(int[] packetData)
+		{
+			int x = IndexOf(PacketProperty.X);
+			int y = IndexOf(PacketProperty.Y);
+			List<Point> points = new List<Point>();
+			for (int i = 0; i + Count <= packetData.Length; i += Count)
+				points.Add(new Point(packetData[i + x], packetData[i + y]));
+			return points;
+		}
 	}
 
 	public class DrawingAttributes
@@ -208,12 +221,7 @@ namespace Microsoft.Ink
 		/// </summary>
 		public Stroke CreateStroke(int[] packetData, TabletPropertyDescriptionCollection description)
 		{
-			int x = description.IndexOf(PacketProperty.X);
-			int y = description.IndexOf(PacketProperty.Y);
-			List<Point> points = new List<Point>();
-			for (int i = 0; i + description.Count <= packetData.Length; i += description.Count)
-				points.Add(new Point(packetData[i + x], packetData[i + y]));
-			return Add(points, new DrawingAttributes());
+			return Add(description.Points(packetData), new DrawingAttributes());
 		}
 
 		internal Stroke Add(IEnumerable<Point> points, DrawingAttributes drawingAttributes)
