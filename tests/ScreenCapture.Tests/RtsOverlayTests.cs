@@ -72,6 +72,18 @@ namespace ScreenCapture.Tests {
         }
 
         [Fact]
+        public void ReattachingEnablesTheNewStylusAndReleasesTheOld() {
+            using (Form other = new Form()) {
+                other.Show();
+                fOverlay.AttachedControl = other;
+
+                Assert.True(fOverlay.RealTimeStylus.Enabled);
+                Ui.Drag(fForm, new Point(10, 10), new Point(60, 60));
+                Assert.Empty(fStrokes);
+            }
+        }
+
+        [Fact]
         public void PixelsAndInkSpaceConvertBothWaysUnderAViewTransform() {
             fOverlay.ViewTransform = new Matrix(0.5f, 0, 0, 0.25f, 12, -7);
             Point point = new Point(37, 91);

@@ -176,6 +176,19 @@ namespace Garviria.Ink
 		}
 
 		/// <summary>
+		/// Releases the stylus and renderer that a reattach replaces. The new stylus starts with the
+		/// counter at zero, as in a constructor, so Initialize enables it.
+		/// </summary>
+		void ReleaseStylus()
+		{
+			if (fInkRenderer != null)
+				(fInkRenderer as DynamicRenderer).Dispose();
+			if (fRealTimeStylus != null)
+				fRealTimeStylus.Dispose();
+			fEnableStylus = 0;
+		}
+
+		/// <summary>
 		/// Destructor.
 		/// </summary>
 		~RtsOverlay()
@@ -255,12 +268,12 @@ namespace Garviria.Ink
 		/// <summary>
 		/// Attached window handle, if any.  If set to attach, then recreates all RTS structures to match it.
 		/// </summary>
-		public IntPtr Handle { get { return fHandle; } set { fAttachedControl = null; fRealTimeStylus = new RealTimeStylus(value); fInkRenderer = new DynamicRenderer(value) { Enabled = true }; fHandle = value; Initialize(); } }
+		public IntPtr Handle { get { return fHandle; } set { ReleaseStylus(); fAttachedControl = null; fRealTimeStylus = new RealTimeStylus(value); fInkRenderer = new DynamicRenderer(value) { Enabled = true }; fHandle = value; Initialize(); } }
 
 		/// <summary>
 		/// Attached control, if any.  If set to attach, then recreates all RTS structures to match it.
 		/// </summary>
-		public Control AttachedControl { get { return fAttachedControl; } set { fAttachedControl = value; fRealTimeStylus = new RealTimeStylus(value); fInkRenderer = new DynamicRenderer(value) { Enabled = true }; fHandle = value.Handle; Initialize(); } }
+		public Control AttachedControl { get { return fAttachedControl; } set { ReleaseStylus(); fAttachedControl = value; fRealTimeStylus = new RealTimeStylus(value); fInkRenderer = new DynamicRenderer(value) { Enabled = true }; fHandle = value.Handle; Initialize(); } }
 
 		/// <summary>
 		/// See <see cref="RealTimeStylus.WindowInputRectangle"/>.
@@ -308,7 +321,7 @@ namespace Garviria.Ink
 					// handlers may read the transform.
 					if (!MatrixEqual(value, fObjectTransform))
 					{
-						fObjectTransform = value;
+						fObjectTransform = value.Clone();
 						isChanged = true;
 					}
 				}
@@ -339,7 +352,7 @@ namespace Garviria.Ink
 				{
 					if (!MatrixEqual(value, fViewTransform))
 					{
-						fViewTransform = value;
+						fViewTransform = value.Clone();
 						isChanged = true;
 					}
 				}
@@ -416,7 +429,7 @@ namespace Garviria.Ink
 				{
 					// Enabled is a counter. Each true must be matched by a false, and the stylus
 					// is switched only on the transition between zero and one. Initialize sets it
-					// to true, so constructing an overlay leaves the count at one.
+					// to true, so constructing or reattaching an overlay leaves the count at one.
 					if (fEnableStylus++ == 0)
 					{
 						fRealTimeStylus.Enabled = true;
@@ -1168,16 +1181,17 @@ namespace Garviria.Ink
 				using (Bitmap bitmap = new Bitmap(cursorShape.Width + MARGIN, cursorShape.Height + MARGIN))
 				{
 					using (Graphics graphics = Graphics.FromImage(bitmap))
+					using (SolidBrush brush = new SolidBrush(fDefaultDrawingAttributes.Color))
 					{
 						if (fDefaultDrawingAttributes.PenTip == PenTip.Ball)
 						{
 							graphics.FillEllipse(System.Drawing.Brushes.White, cursorShape);
-							graphics.FillEllipse(new SolidBrush(fDefaultDrawingAttributes.Color), pen);
+							graphics.FillEllipse(brush, pen);
 						}
 						else
 						{
 							graphics.FillRectangle(System.Drawing.Brushes.White, cursorShape);
-							graphics.FillRectangle(new SolidBrush(fDefaultDrawingAttributes.Color), pen);
+							graphics.FillRectangle(brush, pen);
 						}
 					}
 				
