@@ -203,6 +203,8 @@ namespace ScreenCapture {
             List<Configuration> list = new List<Configuration>();
             RegistryKey key = Registry.CurrentUser.CreateSubKey(@"Software\Garviria\ScreenCapture");
             string[] sections = key.GetSubKeyNames();
+            // Sections are numbered by WriteConfigs; shorter names first keeps "10" after "9".
+            Array.Sort(sections, (a, b) => a.Length != b.Length ? a.Length - b.Length : string.CompareOrdinal(a, b));
             foreach (string s in sections) {
                 Configuration config = new Configuration();
                 config.ReadSettings(s);
@@ -241,6 +243,7 @@ namespace ScreenCapture {
         }
 
         public void MakeSame(Configuration source) {
+            this.Name = source.Name;
             this.Source = source.Source;
             this.Delay = source.Delay;
             this.MinimizeApplication = source.MinimizeApplication;

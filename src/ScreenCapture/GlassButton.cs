@@ -44,6 +44,7 @@ namespace ScreenCapture {
             r.Inflate(-1, -1);
             p.AddEllipse(r);
             this.Region = new Region(p);
+            p.Dispose();
             this.CreateImages();
         }
 

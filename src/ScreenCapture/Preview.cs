@@ -56,12 +56,13 @@ namespace ScreenCapture {
         }
 
         /// <summary>
-        /// Returns null when Rectangle or Window mode has no selection, when no stroke has
-        /// finished, and for any other source. fBounds is clipped to the bitmap before cloning.
+        /// Returns null when Rectangle or Window mode has no selection or one of no width or
+        /// height, when no stroke has finished, and for any other source. fBounds is clipped to the
+        /// bitmap before cloning.
         /// </summary>
         public Bitmap GetSelection() {
             if (fSource == Source.Rectangle || fSource == Source.Window) {
-                if (!fBounds.IsEmpty) {
+                if (fBounds.Width > 0 && fBounds.Height > 0) {
                     Bitmap bitmap = this.BackgroundImage as Bitmap;
                     fBounds.Intersect(new Rectangle(0, 0, bitmap.Width, bitmap.Height));
                     return bitmap.Clone(fBounds, bitmap.PixelFormat);
@@ -79,6 +80,10 @@ namespace ScreenCapture {
             if (disposing) {
                 if (components != null) {
                     components.Dispose();
+                }
+                fInvalidateTimer.Dispose();
+                if (fPen != null) {
+                    fPen.Dispose();
                 }
             }
             base.Dispose(disposing);
@@ -242,13 +247,14 @@ namespace ScreenCapture {
             }
 
             GraphicsPath path = new GraphicsPath();
-            // AddBeziers needs 3n+1 points, so the extra trailing points are dropped. For example,
-            // 12 points gives b=3, and 10 points are kept.
-            int b = (points.Length - 1) / 3;
+            // AddBeziers needs 3n+1 points, at least 4, so the extra trailing points are dropped and
+            // a tap's short stroke is padded with its last point. For example, 12 points gives b=3,
+            // and 10 points are kept; 2 points give b=1 and 4 points.
+            int b = Math.Max(1, (points.Length - 1) / 3);
             if (points.Length != b * 3 + 1) {
                 Point[] str = new Point[b * 3 + 1];
                 for (int j = 0; j < (int)str.Length; j++) {
-                    str[j] = points[j];
+                    str[j] = points[Math.Min(j, points.Length - 1)];
                 }
                 points = str;
             }
@@ -261,7 +267,7 @@ namespace ScreenCapture {
             fStrokeImage = new Bitmap(fBounds.Width, fBounds.Height, bitmap.PixelFormat);
             using (Graphics fillColor = Graphics.FromImage(fStrokeImage)) {
                 fillColor.FillRectangle(Brushes.White, 0, 0, fStrokeImage.Width, fStrokeImage.Height);
-                fillColor.Clip = new Region(path);
+                fillColor.SetClip(path);
                 fillColor.DrawImage(bitmap, 0, 0, fBounds, GraphicsUnit.Pixel);
                 fillColor.ResetClip();
 
@@ -269,6 +275,7 @@ namespace ScreenCapture {
                 renderer.Move(-r.X, -r.Y);
                 renderer.Draw(fillColor, e.Stroke);
             }
+            path.Dispose();
 
             // Closing goes through a short timer, so it happens after this stroke handler has
             // returned.
@@ -288,6 +295,7 @@ namespace ScreenCapture {
         }
 
         private void fCloseTimer_Tick(object sender, EventArgs e) {
+            fCloseTimer.Dispose();
             // The overlay is disabled first so no further strokes are collected while the form
             // closes.
             fRtsOverlay.Enabled = false;

@@ -115,6 +115,10 @@ namespace ScreenCapture
 			{
 				components.Dispose ();
 			}
+			if (disposing)
+			{
+				fPath.Dispose ();
+			}
 
 			base.Dispose (disposing);
 		}

@@ -34,6 +34,18 @@ namespace ScreenCapture.Tests {
         }
 
         [Fact]
+        public void ACloneKeepsTheName() {
+            Configuration preset = new Configuration();
+            preset.Name = "Window to file";
+            preset.Source = Source.Window;
+
+            Configuration copy = preset.Clone();
+
+            Assert.Equal("Window to file", copy.Name);
+            Assert.Equal(Source.Window, copy.Source);
+        }
+
+        [Fact]
         public void DelayOutsideZeroToTenSecondsIsRefused() {
             Configuration preset = new Configuration();
             preset.Delay = 10;

@@ -35,6 +35,33 @@ namespace ScreenCapture.Tests {
         }
 
         [Fact]
+        public void ATapInTheLassoTakesItsDot() {
+            using (Preview preview = new Preview(Source.Stroke)) {
+                preview.BackgroundImage = Ui.Filled(Color.LimeGreen, 640, 480);
+                preview.Show();
+                Application.DoEvents();
+
+                Ui.Drag(preview, new Point(100, 100));
+                Ui.DoEventsUntil(() => preview.DialogResult == DialogResult.OK);
+
+                Assert.Equal(DialogResult.OK, preview.DialogResult);
+                Assert.InRange(preview.GetSelection().Width, 1, 6);
+            }
+        }
+
+        [Fact]
+        public void AFlatRectangleSelectsNothing() {
+            using (Preview preview = new Preview(Source.Rectangle)) {
+                preview.BackgroundImage = Ui.Filled(Color.LimeGreen, 640, 480);
+
+                Ui.Drag(preview, new Point(40, 30), new Point(140, 30));
+
+                Assert.Equal(DialogResult.OK, preview.DialogResult);
+                Assert.Null(preview.GetSelection());
+            }
+        }
+
+        [Fact]
         public void AWindowUnderTheMouseIsCaptured() {
             using (Form window = new Form()) {
                 window.FormBorderStyle = FormBorderStyle.None;
