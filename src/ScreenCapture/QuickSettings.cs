@@ -205,7 +205,7 @@ namespace ScreenCapture
 			this.fClipboard.Size = new System.Drawing.Size (48, 48);
 			this.fClipboard.TabIndex = 6;
 			this.fToolTip.SetToolTip (this.fClipboard, "Capture to clipboard");
-			this.fClipboard.Click += new System.EventHandler (this.fImage_Click);
+			this.fClipboard.Click += new System.EventHandler (this.fClipboard_Click);
 			// 
 			// fSave
 			// 
@@ -218,7 +218,7 @@ namespace ScreenCapture
 			this.fSave.Size = new System.Drawing.Size (48, 48);
 			this.fSave.TabIndex = 7;
 			this.fToolTip.SetToolTip (this.fSave, "Capture to file");
-			this.fSave.Click += new System.EventHandler (this.fPage_Click);
+			this.fSave.Click += new System.EventHandler (this.fSave_Click);
 			// 
 			// fDelay
 			// 
@@ -421,13 +421,13 @@ namespace ScreenCapture
 			UpdateButtons ();
 		}
 
-		private void fPage_Click (object sender, System.EventArgs e)
+		private void fSave_Click (object sender, System.EventArgs e)
 		{
 			fConfiguration.Destination = Destination.File;
 			UpdateButtons ();
 		}
 
-		private void fImage_Click (object sender, System.EventArgs e)
+		private void fClipboard_Click (object sender, System.EventArgs e)
 		{
 			fConfiguration.Destination = Destination.Clipboard;
 			UpdateButtons ();
