@@ -217,14 +217,14 @@ namespace ScreenCapture {
         private void GetWindowRectangles() {
             fWindowRectangles = new ArrayList();
             IntPtr hWnd = User32.GetDesktopWindow();
-            hWnd = User32.GetWindow(hWnd, 5);
+            hWnd = User32.GetWindow(hWnd, User32.GW_CHILD);
             while (hWnd != IntPtr.Zero) {
                 if (User32.IsWindowVisible(hWnd)) {
                     User32.RECT rc = new User32.RECT();
                     User32.GetWindowRect(hWnd, ref rc);
                     fWindowRectangles.Add(Rectangle.FromLTRB(rc.left, rc.top, rc.right, rc.bottom));
                 }
-                hWnd = User32.GetWindow(hWnd, 2);
+                hWnd = User32.GetWindow(hWnd, User32.GW_HWNDNEXT);
             }
         }
 
@@ -252,11 +252,11 @@ namespace ScreenCapture {
             // and 10 points are kept; 2 points give b=1 and 4 points.
             int b = Math.Max(1, (points.Length - 1) / 3);
             if (points.Length != b * 3 + 1) {
-                Point[] str = new Point[b * 3 + 1];
-                for (int j = 0; j < (int)str.Length; j++) {
-                    str[j] = points[Math.Min(j, points.Length - 1)];
+                Point[] bezierPoints = new Point[b * 3 + 1];
+                for (int j = 0; j < bezierPoints.Length; j++) {
+                    bezierPoints[j] = points[Math.Min(j, points.Length - 1)];
                 }
-                points = str;
+                points = bezierPoints;
             }
             path.AddBeziers(points);
             path.CloseFigure();
@@ -265,15 +265,15 @@ namespace ScreenCapture {
             // path. The ink stroke is then drawn on top, shifted by its own ink-space bounding box
             // origin.
             fStrokeImage = new Bitmap(fBounds.Width, fBounds.Height, bitmap.PixelFormat);
-            using (Graphics fillColor = Graphics.FromImage(fStrokeImage)) {
-                fillColor.FillRectangle(Brushes.White, 0, 0, fStrokeImage.Width, fStrokeImage.Height);
-                fillColor.SetClip(path);
-                fillColor.DrawImage(bitmap, 0, 0, fBounds, GraphicsUnit.Pixel);
-                fillColor.ResetClip();
+            using (Graphics graphics = Graphics.FromImage(fStrokeImage)) {
+                graphics.FillRectangle(Brushes.White, 0, 0, fStrokeImage.Width, fStrokeImage.Height);
+                graphics.SetClip(path);
+                graphics.DrawImage(bitmap, 0, 0, fBounds, GraphicsUnit.Pixel);
+                graphics.ResetClip();
 
                 Microsoft.Ink.Renderer renderer = new Microsoft.Ink.Renderer();
                 renderer.Move(-r.X, -r.Y);
-                renderer.Draw(fillColor, e.Stroke);
+                renderer.Draw(graphics, e.Stroke);
             }
             path.Dispose();
 
