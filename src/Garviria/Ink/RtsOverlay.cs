@@ -1411,13 +1411,12 @@ namespace Garviria.Ink
 						// However, hopefully this loop should be somewhat efficient because we handled the
 						// comparing when we added to the list. Again, this loop is here to collapse overlapping
 						// ordered segments
-						bool changesMade;
+						bool unchanged;
 
-						// The pass repeats until a full sweep merges nothing; changesMade is true
-						// when no merge happened, so the loop exits on true.
+						// The pass repeats until a full sweep merges nothing.
 						do
 						{
-							changesMade = true;
+							unchanged = true;
 							int count = segments.Count;
 
 							for (int index = 0; index < count - 1; ++index)
@@ -1443,31 +1442,30 @@ namespace Garviria.Ink
 
 										--index;
 										--count;
-										changesMade = false;
+										unchanged = false;
 									}
 								}
 							}
-						} while (!changesMade);
+						} while (!unchanged);
 
 						// Erase the segments from this stroke in reverse order
 						for (int index = segments.Count - 1; index >= 0; --index)
 						{
-							float end = ((PointF)segments[index]).X;
-							float begin = ((PointF)segments[index]).Y;
+							float begin = ((PointF)segments[index]).X;
+							float end = ((PointF)segments[index]).Y;
 
 							// Each segment here is a run of float point indices found by the
-							// rectangle hit tests. Because the names are swapped, "end" holds the
-							// segment start and "begin" holds the segment stop. A start below zero
-							// means the erased run reaches the stroke's first point, and a stop of
-							// float.MaxValue means it reaches the last point.
-							if (end >= 0.0f && begin < float.MaxValue)
+							// rectangle hit tests. A begin below zero means the erased run reaches
+							// the stroke's first point, and an end of float.MaxValue means it
+							// reaches the last point.
+							if (begin >= 0.0f && end < float.MaxValue)
 							{
 								//Raise OnStrokeSplitting event
 								OnStrokeSplitting(new StrokeEventArgs(stroke));
 							
 								// Split it twice to find the middle
-								Stroke splitStroke = stroke.Split(begin);
-								Stroke originalStroke = stroke.Split(end);
+								Stroke splitStroke = stroke.Split(end);
+								Stroke originalStroke = stroke.Split(begin);
 
 								// We don't need the original piece any more
 								this.Ink.DeleteStroke(originalStroke);
@@ -1478,13 +1476,13 @@ namespace Garviria.Ink
 							}
 							
 							// Delete the beginning
-							else if (begin < float.MaxValue)
+							else if (end < float.MaxValue)
 							{
 								//Raise OnStrokeSplitting event
 								OnStrokeSplitting(new StrokeEventArgs(stroke));		
 								
 								//Delete smaller remainder of stroke
-								Stroke splitStroke = stroke.Split(begin);
+								Stroke splitStroke = stroke.Split(end);
 								this.Ink.DeleteStroke(stroke);
 
 								//Raise OnStrokeSplit event for smaller remainder of stroke being deleted
@@ -1493,13 +1491,13 @@ namespace Garviria.Ink
 							}
 
 							// Delete the end
-							else if (end >= 0.0f)
+							else if (begin >= 0.0f)
 							{
 								//Raise OnStrokeSplitting event
 								OnStrokeSplitting(new StrokeEventArgs(stroke));	
 
 								// "Mosquito" case: opposite of above			
-								Stroke splitStroke = stroke.Split(end);
+								Stroke splitStroke = stroke.Split(begin);
 								this.Ink.DeleteStroke(splitStroke);
 
 								//Raise OnStrokeSplit event for smaller remainder of stroke being deleted
