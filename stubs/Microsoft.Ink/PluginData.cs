@@ -23,8 +23,6 @@ namespace Microsoft.StylusInput.PluginData
 
 		public int PacketPropertyCount { get; private set; }
 
-		public int this[int index] { get { return fData[index]; } }
-
 		public int[] GetData()
 		{
 			return fData;

@@ -421,7 +421,7 @@ namespace Garviria.Ink
 		{
 			get
 			{
-				return (fEnableStylus > 0)? true: false;
+				return fEnableStylus > 0;
 			}
 			set
 			{
@@ -734,7 +734,7 @@ namespace Garviria.Ink
 				}
 				lock (fViewTransform)
 				{
-					ViewTransform.TransformVectors(points);
+					fViewTransform.TransformVectors(points);
 				}
 			}
 		}
@@ -1054,7 +1054,6 @@ namespace Garviria.Ink
 			// Untransformed packets go into fRawPackets before the loop below rewrites the X and Y
 			// values in place. The stroke is created from the raw copy because the transforms are
 			// applied to the stroke as a whole afterwards.
-			int pktId = data[0];
 			// fRawPackets receives the final packets before the stroke is built, so the lift-off
 			// points are included.
 			fRawPackets.AddRange(data.GetData());
@@ -1106,8 +1105,7 @@ namespace Garviria.Ink
 				fGestureStrokes[0] = fGestureStrokes[1];
 				fGestureStrokes[1] = stroke;
 
-				StrokeEventArgs strokeEventArgs = new StrokeEventArgs(stroke);
-				OnStrokeAdded (strokeEventArgs);
+				OnStrokeAdded(new StrokeEventArgs(stroke));
 			}
 			fActiveStroke = false;
 			fTrackingPoint = new Point(0, 0);
