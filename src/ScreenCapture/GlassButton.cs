@@ -133,8 +133,6 @@ namespace ScreenCapture {
             // 48x48 gives 4, 24x24 gives 2 and becomes 3, and 120x120 gives 10 and becomes 5.
             int BORDER_WIDTH = Math.Min(5, Math.Max(3, Math.Min(button.Width, button.Height) / 12));
 
-            Image img;
-
             using (Graphics g = button.CreateGraphics()) {
                 Rectangle r = button.ClientRectangle;
                 r.Inflate(-2, -2);
@@ -223,9 +221,8 @@ namespace ScreenCapture {
                         g2.FillPath(lbr, glosspath);
                     }
                 }
-                img = buffer;
+                return buffer;
             }
-            return img;
         }
 
         private static Color ColorToDarkGradient(Color clr) {
