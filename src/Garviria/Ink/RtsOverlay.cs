@@ -1463,10 +1463,10 @@ namespace Garviria.Ink
 							
 								// Split it twice to find the middle
 								Stroke splitStroke = stroke.Split(end);
-								Stroke originalStroke = stroke.Split(begin);
+								Stroke middleStroke = stroke.Split(begin);
 
-								// We don't need the original piece any more
-								this.Ink.DeleteStroke(originalStroke);
+								// We don't need the middle piece any more
+								this.Ink.DeleteStroke(middleStroke);
 								
 								//Raise OnStrokeSplit event for stroke being split in half
 								Strokes removeStrokeHalf = this.Ink.CreateStrokes(new int[] { stroke.Id, splitStroke.Id });
